@@ -1,0 +1,8 @@
+using System;
+
+namespace Gallebex.Installer.Api
+{
+    public class FormIgnoreAttribute : Attribute
+    {
+    }
+}
