@@ -42,6 +42,11 @@ namespace Gallebex.Installer.Helpers
                 // or being processed by another thread
                 return true;
             }
+            catch (UnauthorizedAccessException)
+            {
+                // the file is read-only or access to it is denied
+                return true;
+            }
             finally
             {
                 if (stream != null)

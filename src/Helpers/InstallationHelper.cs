@@ -18,7 +18,18 @@ namespace Gallebex.Installer.Helpers
         public void Start(CopyingFilesModel model)
         {
             _model = model;
-            new System.Threading.Thread(Install).Start();
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    Install();
+                }
+                catch (Exception error)
+                {
+                    Configuration.LogHelper.Log(error);
+                    MessageBox.Show(error.Message, "GallebexPluginName".Localized(), MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+            }).Start();
         }
 
         /// <summary>
@@ -27,7 +38,7 @@ namespace Gallebex.Installer.Helpers
         /// <param name="path"></param>
         private void SetPermissions(string path)
         {
-            FileHelper.SetFileSecurity(path, FileSystemRights.FullControl, AccessControlType.Allow);
+            FileHelper.SetFileSecurity(path, FileSystemRights.ReadAndExecute, AccessControlType.Allow);
             Configuration.LogHelper.Log($"Granted rights to {path}");
         }
 
@@ -101,12 +112,16 @@ namespace Gallebex.Installer.Helpers
             try
             {
                 string cpuInfo = string.Empty;
-                System.Management.ManagementClass mc = new System.Management.ManagementClass("win32_processor");
-                foreach (System.Management.ManagementObject mo in mc.GetInstances())
+                using (System.Management.ManagementClass mc = new System.Management.ManagementClass("win32_processor"))
+                using (System.Management.ManagementObjectCollection instances = mc.GetInstances())
+                foreach (System.Management.ManagementObject mo in instances)
                 {
-                    if (!string.IsNullOrWhiteSpace(cpuInfo))
-                        break;
-                    cpuInfo = mo.Properties["processorID"].Value.ToString();
+                    using (mo)
+                    {
+                        if (!string.IsNullOrWhiteSpace(cpuInfo))
+                            break;
+                        cpuInfo = mo.Properties["processorID"].Value.ToString();
+                    }
                 }
                 Configuration.LogHelper.Log($"CPUID extracted: {cpuInfo}");
                 return cpuInfo;

@@ -19,7 +19,7 @@ namespace Gallebex.Installer.Helpers
         /// <returns></returns>
         public static T GetValue<T>(string path, string valueName, T defaultValue = default)
         {
-            return (T)Registry.GetValue(path, valueName, defaultValue);
+            return (T)(Registry.GetValue(path, valueName, defaultValue) ?? defaultValue);
         }
 
         /// <summary>
@@ -41,12 +41,12 @@ namespace Gallebex.Installer.Helpers
             SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
             NTAccount userAccount = sid.Translate(typeof(NTAccount)) as NTAccount;
 
-            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(path, RegistryKeyPermissionCheck.ReadWriteSubTree))
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(path, RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.ReadKey | RegistryRights.ChangePermissions))
             {
                 RegistrySecurity regSecurity = key.GetAccessControl();
 
                 RegistryAccessRule rule = new RegistryAccessRule(userAccount,
-                    RegistryRights.FullControl,
+                    RegistryRights.ReadKey,
                     InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
                     PropagationFlags.None,
                     AccessControlType.Allow);
