@@ -61,12 +61,12 @@ namespace Gallebex.Installer.Api
             // plain CLR properties; both expose PropertyType for the conversion.
             if (p.TargetProperty is DependencyProperty)
             {
-                DependencyProperty dide = p.TargetProperty as DependencyProperty;
+                DependencyProperty dependencyProperty = p.TargetProperty as DependencyProperty;
                 // Only IConvertible values are converted, so a null result from a missing key
                 // passes through unchanged.
                 if (result is IConvertible)
                 {
-                    result = Convert.ChangeType(result, dide.PropertyType);
+                    result = Convert.ChangeType(result, dependencyProperty.PropertyType);
                 }
             }
             else

@@ -79,12 +79,12 @@ namespace Gallebex.Installer.Helpers
 
         public static void SetFileSecurity(string filepath, FileSystemRights rights, AccessControlType controlType, string account = null)
         {
-            var account1 = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+            var everyone = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
             var original = File.GetAccessControl(filepath);
             FileSystemAccessRule newRule = null;
             if (string.IsNullOrEmpty(account))
             {
-                newRule = new FileSystemAccessRule(account1, rights, controlType);
+                newRule = new FileSystemAccessRule(everyone, rights, controlType);
             }
             else
             {
