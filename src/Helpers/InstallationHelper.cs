@@ -129,7 +129,7 @@ namespace Gallebex.Installer.Helpers
             catch (Exception error)
             {
                 Configuration.LogHelper.Log(error);
-                return $"CPUIDerr";
+                return "CPUIDerr";
             }
         }
     }

@@ -93,8 +93,7 @@ namespace Gallebex.Installer.Helpers
         /// <returns></returns>
         static string CreateUninstallString(string path, string uninstallApp)
         {
-            string uninstallPath = CreateRegistryPath(Path.Combine(path, uninstallApp));
-            return $"{uninstallPath}";
+            return CreateRegistryPath(Path.Combine(path, uninstallApp));
         }
 
         /// <summary>
