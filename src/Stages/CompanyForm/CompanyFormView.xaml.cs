@@ -139,9 +139,7 @@ namespace Gallebex.Installer.Stages.CompanyForm
         /// <param name="e"></param>
         private void CancelInstall_Click(object sender, RoutedEventArgs e)
         {
-#pragma warning disable VSTHRD100
             Application.Current.Shutdown();
-#pragma warning restore VSTHRD100
         }
 
         /// <summary>
